@@ -1,0 +1,20 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Opens the channel of contract T to the application server at
+    /// net.tcp://{valueA}:{valueB}/{contract name}. valueA is the host and valueB the port.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+            Channel = factory.CreateChannel();
+        }
+
+        public T Channel { get; private set; }
+    }
+}
