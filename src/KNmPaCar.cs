@@ -255,7 +255,7 @@ namespace KNmPaCarBD
 
         /// <summary>
         /// Recreates the channel from the stored address values and repeats the last login with the
-        /// same input. A login result of 1 is treated as a rejection and raises the server's error
+        /// same input. A login result of 1, a rejection or a failed connection, raises its error
         /// text.
         /// </summary>
         private void InicializaServer()
@@ -303,13 +303,13 @@ namespace KNmPaCarBD
             {
                 p_data_out = (object)0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException ex)
             {
                 p_data_out = (object)0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {

@@ -49,6 +49,9 @@ namespace KNmPaCarBD.Tests
 
             Assert.Equal(1, car.ProgramLogin(new object[] { "" }, out dataOut, out error));
             Assert.Equal("Login refused: the user is empty", error);
+
+            host.Close();
+            Assert.Equal(1, car.ProgramLogin(new object[] { "ana" }, out dataOut, out error));
         }
 
         [Fact]
