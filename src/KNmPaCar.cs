@@ -276,6 +276,9 @@ namespace KNmPaCarBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            // The channel that a reconnect or a new address replaces is released first.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmPaCarWCF>(valueA, valueB).Channel;
         }
 
