@@ -17,8 +17,8 @@ namespace KNmPaCarBD
      Guid("5075FF80-A9A5-42D4-969B-BB37665B28C3")]
     public class KNmPaCar : IKNmPaCar, Midas.IAppServer, IDisposable
     {
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         private object g_data_out;
         private IKNmPaCarWCF com;
         private object g_data_in;
@@ -260,7 +260,7 @@ namespace KNmPaCarBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -272,14 +272,14 @@ namespace KNmPaCarBD
         /// <summary>
         /// The values are stored so a reconnect can build a new channel with the same values.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // The channel that a reconnect or a new address replaces is released first.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IKNmPaCarWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmPaCarWCF>(host, port).Channel;
         }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)

@@ -4,14 +4,14 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Opens the channel of contract T to the application server at
-    /// net.tcp://{valueA}:{valueB}/{contract name}. valueA is the host and valueB the port.
+    /// net.tcp://{host}:{port}/{contract name}.
     /// </summary>
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }
 
