@@ -294,7 +294,7 @@ namespace KNmPaCarBD
 
                 int retorno = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
 
-                p_data_out = (object)pDataOUT;
+                p_data_out = pDataOUT;
 
                 return retorno;
             }
@@ -304,13 +304,13 @@ namespace KNmPaCarBD
             }
             catch (CommunicationException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 1;
             }
             catch (TimeoutException ex)
             {
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 1;
             }
@@ -333,7 +333,7 @@ namespace KNmPaCarBD
                 object[] pDataOUT2;
                 int retorno = com.Generic(pDataIN2, out pDataOUT2);
 
-                pDataOUT = (object)pDataOUT2;
+                pDataOUT = pDataOUT2;
 
                 return retorno;
             }
@@ -417,7 +417,7 @@ namespace KNmPaCarBD
                 object[] pDataOUT2;
                 com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
 
-                pDataOUT = (object)pDataOUT2;
+                pDataOUT = pDataOUT2;
             }
             catch (FaultException ex)
             {
@@ -501,7 +501,7 @@ namespace KNmPaCarBD
                 object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
                 int retorno = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = (object)pDataOUT2;
+                pDataOUT = pDataOUT2;
                 return retorno;
             }
             catch (FaultException ex)
@@ -514,7 +514,7 @@ namespace KNmPaCarBD
                 object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
                 int retorno = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = (object)pDataOUT2;
+                pDataOUT = pDataOUT2;
                 return retorno;
             }
             catch (TimeoutException ex)
@@ -523,7 +523,7 @@ namespace KNmPaCarBD
                 object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
                 int retorno = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
-                pDataOUT = (object)pDataOUT2;
+                pDataOUT = pDataOUT2;
                 return retorno;
             }
             catch (Exception ex)
