@@ -79,8 +79,7 @@ namespace KNmPaCarBD
                 CommandText = "";
             if (Params is DBNull)
                 Params = "";
-            object[] Params2;
-            Params2 = (Params is Object[] && !(Params is DBNull)) ? ((Object[])Params) : new Object[] { Params };
+            object[] Params2 = (Params is Object[] && !(Params is DBNull)) ? ((Object[])Params) : new Object[] { Params };
             try
             {
                 var data = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
@@ -119,8 +118,7 @@ namespace KNmPaCarBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            Object[] Params2;
-            Params2 = (!(Data is DBNull)) ? ((Object[])Data) : new Object[] { "" };
+            Object[] Params2 = (!(Data is DBNull)) ? ((Object[])Data) : new Object[] { "" };
             try
             {
                 return com.AS_DataRequest(ProviderName, Params2);
@@ -289,10 +287,9 @@ namespace KNmPaCarBD
                 // This is stored before the cast so a later reconnect can resend the same login
                 // data.
                 g_data_in = p_data_in;
-                object[] pDataIN = (object[])p_data_in;
                 object[] pDataOUT;
 
-                int retorno = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int retorno = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
 
                 p_data_out = pDataOUT;
 
@@ -413,9 +410,8 @@ namespace KNmPaCarBD
         {
             try
             {
-                object[] pArrPrograma2 = (object[])pArrPrograma;
                 object[] pDataOUT2;
-                com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
 
                 pDataOUT = pDataOUT2;
             }
@@ -442,12 +438,7 @@ namespace KNmPaCarBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-
-                int retorno = com.GenerarRMT(pDataIN2);
-
-
-                return retorno;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -472,8 +463,7 @@ namespace KNmPaCarBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
-                com.AsignaEmpresa(pDataIN2);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -498,9 +488,8 @@ namespace KNmPaCarBD
         {
             try
             {
-                object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
-                int retorno = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return retorno;
             }
@@ -511,18 +500,16 @@ namespace KNmPaCarBD
             catch (CommunicationException ex)
             {
                 InicializaServer();
-                object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
-                int retorno = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return retorno;
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
-                int retorno = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                int retorno = com.EjecutarSQL((object[])pDataIN, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return retorno;
             }
